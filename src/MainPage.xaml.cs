@@ -98,6 +98,7 @@ public partial class MainPage : ContentPage
         }
         catch (Exception ex)
         {
+            _socket?.Close();
             await DisplayAlert("Connection Error", ex.Message, "OK");
             StatusLabel.Text = "Connection failed";
         }
