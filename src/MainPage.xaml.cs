@@ -87,11 +87,10 @@ public partial class MainPage : ContentPage
 
             if (_socket.IsConnected)
             {
-                var stream = _socket.OutputStream;
                 byte[] buffer = Encoding.UTF8.GetBytes("Hello\n");
 
-                await stream.WriteAsync(buffer, 0, buffer.Length);
-                await stream.FlushAsync();
+                await _outputStream.WriteAsync(buffer, 0, buffer.Length);
+                await _outputStream.FlushAsync();
             }
 
             StatusLabel.Text = "Connected to " + device.Name;
